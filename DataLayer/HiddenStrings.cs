@@ -5,25 +5,25 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace OFPHANCAGLMHOFIHONKCFGEKFOLEGPBCBDHB
+namespace DataLayer
 {
-	internal partial class ACAGKODPNDMKBMAAHOGHNMCHKFKAFDFKHBOL
+	internal partial class HiddenStrings
 	{
-		private static byte[] yYwg3wtUN = new byte[0];
+		private static byte[] cache = new byte[0];
 
-		private static SymmetricAlgorithm HBOJAEGEGCBKADDCJKEHBAEKOMPHICMJEPIC()
+		private static SymmetricAlgorithm CreateAlgorithm()
 		{
 			return Aes.Create();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static string BNFDDIGPFHJGBAEHJKLDKHADHAAIDMJFKKOF(int c)
+		internal static string GetString(int position)
 		{
 			// An empty cache means not yet loaded; if decoding ever yields zero bytes, every call
 			// loads again.
-			if (yYwg3wtUN.Length == 0)
+			if (cache.Length == 0)
 			{
-				Assembly assembly = typeof(ACAGKODPNDMKBMAAHOGHNMCHKFKAFDFKHBOL).Assembly;
+				Assembly assembly = typeof(HiddenStrings).Assembly;
 				BinaryReader binaryReader = new BinaryReader(assembly.GetManifestResourceStream("5b3c12a2-e004-40b5-b75a-b34b8d2ff960"));
 				binaryReader.BaseStream.Position = 0L;
 				byte[] data = binaryReader.ReadBytes((int)binaryReader.BaseStream.Length);
@@ -53,23 +53,23 @@ namespace OFPHANCAGLMHOFIHONKCFGEKFOLEGPBCBDHB
 					key[i] = (byte)(key[i] ^ iv[i]);
 				}
 
-				// Only a call with c == -1 runs the CBC decryption; any other first call runs the
+				// Only a call with position == -1 runs the CBC decryption; any other first call runs the
 				// word mix over the raw resource bytes and caches that instead, so the first call
 				// decides the cached content.
-				if (c == -1)
+				if (position == -1)
 				{
-					SymmetricAlgorithm algorithm = HBOJAEGEGCBKADDCJKEHBAEKOMPHICMJEPIC();
+					SymmetricAlgorithm algorithm = CreateAlgorithm();
 					algorithm.Mode = CipherMode.CBC;
 					ICryptoTransform transform = algorithm.CreateDecryptor(key, iv);
 					MemoryStream memoryStream = new MemoryStream();
 					CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
 					cryptoStream.Write(data, 0, data.Length);
 					cryptoStream.FlushFinalBlock();
-					yYwg3wtUN = memoryStream.ToArray();
+					cache = memoryStream.ToArray();
 					memoryStream.Close();
 					cryptoStream.Close();
 					binaryReader.Close();
-					data = yYwg3wtUN;
+					data = cache;
 				}
 
 				int remainder = data.Length % 4;
@@ -139,17 +139,17 @@ namespace OFPHANCAGLMHOFIHONKCFGEKFOLEGPBCBDHB
 					}
 				}
 
-				yYwg3wtUN = decoded;
+				cache = decoded;
 			}
 
-			// c is a byte offset to a 4-byte little-endian length, followed by that many UTF-16
-			// bytes. This read is outside the try, so an out-of-range c throws, while a bad length
+			// position is a byte offset to a 4-byte little-endian length, followed by that many UTF-16
+			// bytes. This read is outside the try, so an out-of-range position throws, while a bad length
 			// returns an empty text.
-			int length = BitConverter.ToInt32(yYwg3wtUN, c);
+			int length = BitConverter.ToInt32(cache, position);
 			try
 			{
 				byte[] bytes = new byte[length];
-				Array.Copy(yYwg3wtUN, c + 4, bytes, 0, length);
+				Array.Copy(cache, position + 4, bytes, 0, length);
 				return Encoding.Unicode.GetString(bytes, 0, bytes.Length);
 			}
 			catch
