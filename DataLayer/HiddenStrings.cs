@@ -11,11 +11,6 @@ namespace DataLayer
 	{
 		private static byte[] cache = new byte[0];
 
-		private static SymmetricAlgorithm CreateAlgorithm()
-		{
-			return Aes.Create();
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static string GetString(int position)
 		{
@@ -58,7 +53,7 @@ namespace DataLayer
 				// decides the cached content.
 				if (position == -1)
 				{
-					SymmetricAlgorithm algorithm = CreateAlgorithm();
+					SymmetricAlgorithm algorithm = Aes.Create();
 					algorithm.Mode = CipherMode.CBC;
 					ICryptoTransform transform = algorithm.CreateDecryptor(key, iv);
 					MemoryStream memoryStream = new MemoryStream();
