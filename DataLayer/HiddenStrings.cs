@@ -167,7 +167,7 @@ namespace DataLayer
 			low = 896426u * (low & 4095u) - (low >> 12);
 			high = 140336u * (high & 4095u) - (high >> 12);
 			high = 34592u * high + low;
-			uint quotient = (uint)((double)high / (double)divisor + divisor);
+			uint quotient = (uint)((double)high / divisor + divisor);
 			divisor = (uint)((uint)(9971d - high) / quotient + 9971ul);
 
 			uint result = value;
