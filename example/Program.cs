@@ -13,8 +13,8 @@ DataTable Departments(params string[] ids) {
 }
 
 AllAuxTables Create(bool isAdmin) {
-    DataTable e() => new DataTable();
-    return new AllAuxTables(e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), e(), Departments(args), e(), e(), isAdmin);
+    DataTable Empty() => new DataTable();
+    return new AllAuxTables(Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Empty(), Departments(args), Empty(), Empty(), isAdmin);
 }
 
 var user = Create(false);

@@ -20,8 +20,8 @@ namespace DataLayer.Tests
 
         // Each table is named after the property it must come back under.
         private static AllAuxTables Create(DataTable departments, bool isAdmin) {
-            DataTable T(string name) => new DataTable(name);
-            return new AllAuxTables(T("BreakType"), T("Countries"), T("Devices"), T("DevicesType"), T("Functions"), T("Roles"), T("Holidays"), T("MovimentsType"), T("Nationalities"), T("Profiles"), T("Parameters"), T("Skills"), T("AptitudeExams"), T("OperationalRequirements"), T("TaskManagementProfile"), T("TaskManagementUnits"), T("SystemAuditType"), T("Contingent"), T("MovimentsReasons"), T("Constructions"), T("CostCenter"), departments, T("Employees"), T("ProfessionalCategory"), isAdmin);
+            DataTable Named(string name) => new DataTable(name);
+            return new AllAuxTables(Named("BreakType"), Named("Countries"), Named("Devices"), Named("DevicesType"), Named("Functions"), Named("Roles"), Named("Holidays"), Named("MovimentsType"), Named("Nationalities"), Named("Profiles"), Named("Parameters"), Named("Skills"), Named("AptitudeExams"), Named("OperationalRequirements"), Named("TaskManagementProfile"), Named("TaskManagementUnits"), Named("SystemAuditType"), Named("Contingent"), Named("MovimentsReasons"), Named("Constructions"), Named("CostCenter"), departments, Named("Employees"), Named("ProfessionalCategory"), isAdmin);
         }
 
         [Fact]
